@@ -1,0 +1,85 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
+using System.Linq;
+using System.Windows;
+
+namespace QuadaVel.ProPlusUpdater.Class
+{
+	public class LanguageManage
+	{
+		public static string Culture
+		{
+			get
+			{
+				return LanguageManage.culture;
+			}
+		}
+
+		public static void InitLanguage()
+		{
+			string text = "en-us";
+			try
+			{
+				text = CultureInfo.CurrentUICulture.Name.ToLower();
+				Trace.WriteLine(text);
+				bool flag = string.IsNullOrEmpty(text);
+				if (flag)
+				{
+					text = "en-us";
+				}
+				bool flag2 = text.Contains("zh") || text.Contains("cn");
+				if (flag2)
+				{
+					text = "zh-cn";
+				}
+				else
+				{
+					text = "en-us";
+				}
+			}
+			catch (Exception)
+			{
+				text = "en-us";
+			}
+			LanguageManage.culture = text;
+			LanguageManage.InitLanguage(LanguageManage.Culture);
+		}
+
+		public static void InitLanguage(string lang)
+		{
+			string text = lang;
+			List<ResourceDictionary> mergedDictionaries = new List<ResourceDictionary>();
+			using (IEnumerator<ResourceDictionary> enumerator = Application.Current.Resources.MergedDictionaries.GetEnumerator())
+			{
+				while (enumerator.MoveNext())
+				{
+					ResourceDictionary item = enumerator.Current;
+					mergedDictionaries.Add(item);
+				}
+			}
+			string requestedCulture = string.Format("/Resources/Languages/{0}.xaml", text);
+			ResourceDictionary resourceDictionary = mergedDictionaries.FirstOrDefault((ResourceDictionary d) => d.Source.OriginalString.Equals(requestedCulture));
+			bool flag = resourceDictionary == null;
+			if (flag)
+			{
+				requestedCulture = "Resources/Languages/en-us.xaml";
+				resourceDictionary = mergedDictionaries.FirstOrDefault((ResourceDictionary d) => d.Source.OriginalString.Equals(requestedCulture));
+			}
+			bool flag2 = resourceDictionary != null;
+			if (flag2)
+			{
+				Application.Current.Resources.MergedDictionaries.Remove(resourceDictionary);
+				Application.Current.Resources.MergedDictionaries.Add(resourceDictionary);
+			}
+		}
+
+		public static string GetDefines(string str)
+		{
+			return Application.Current.Resources.MergedDictionaries.Last<ResourceDictionary>()[str].ToString();
+		}
+
+		private static string culture = "en-us";
+	}
+}

@@ -1,0 +1,68 @@
+using System;
+using System.Diagnostics;
+using System.Windows;
+using System.IO;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace QuadaVel.ProPlusUpdater.Class
+{
+	public class LogManage
+	{
+		public static string LogFolderPath
+		{
+			get
+			{
+				string text = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "QuadaVel", "QuadaVelProPlusUploader");
+				bool flag = !Directory.Exists(text);
+				if (flag)
+				{
+					Directory.CreateDirectory(text);
+				}
+				return text;
+			}
+		}
+
+		public static void InitLog()
+		{
+			try
+			{
+				string text = Path.Combine(LogManage.LogFolderPath, "quadavel.log");
+				bool flag = File.Exists(text) && new FileInfo(text).Length > 200000L;
+				if (flag)
+				{
+					File.Delete(text);
+					string[] files = Directory.GetFiles(LogManage.LogFolderPath);
+					for (int i = 0; i < files.Length; i++)
+					{
+						string text2 = files[i];
+						try
+						{
+							File.Delete(text2);
+						}
+						catch
+						{
+						}
+					}
+				}
+				Trace.Listeners.Add(new TextWriterTraceListener(text));
+				Trace.AutoFlush = true;
+				Trace.Indent();
+				Trace.TraceInformation("***********************************");
+				Trace.TraceInformation("******* {0} *******", new object[]
+				{
+					DateTime.Now
+				});
+				Trace.TraceInformation("***********************************");
+			}
+			catch (Exception ex)
+			{
+				Trace.TraceError("{0} {1}", new object[]
+				{
+					DateTime.Now,
+					JsonConvert.SerializeObject(ex)
+				});
+			}
+		}
+	}
+}

@@ -1,0 +1,6 @@
+namespace QuadaVel.ProPlusUpdater.Class
+{
+	public class RegistryManage
+	{
+	}
+}
