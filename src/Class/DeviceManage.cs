@@ -157,15 +157,15 @@ namespace QuadaVel.ProPlusUpdater.Class
 			{
 				if (DeviceManage._socketClient.HasListeners(Socket.EVENT_CONNECT))
 				{
-					DeviceManage._socketClient.Listeners(Socket.EVENT_CONNECT).Clear();
+					DeviceManage._socketClient.Off(Socket.EVENT_CONNECT);
 				}
 				if (DeviceManage._socketClient.HasListeners(Socket.EVENT_DISCONNECT))
 				{
-					DeviceManage._socketClient.Listeners(Socket.EVENT_DISCONNECT).Clear();
+					DeviceManage._socketClient.Off(Socket.EVENT_DISCONNECT);
 				}
 				if (DeviceManage._socketClient.HasListeners(Socket.EVENT_RECONNECT))
 				{
-					DeviceManage._socketClient.Listeners(Socket.EVENT_RECONNECT).Clear();
+					DeviceManage._socketClient.Off(Socket.EVENT_RECONNECT);
 				}
 				DeviceManage._socketClient.Disconnect();
 				DeviceManage._socketClient.Close();
