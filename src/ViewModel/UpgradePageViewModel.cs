@@ -9,7 +9,7 @@ namespace QuadaVel.ProPlusUpdater.ViewModel
         private int _progressValue = 0;
         private string _tips = LanguageManage.GetDefines("Content_Tips_ConnectWifi");
         private string _errorTips = "";
-        private Visibility _upgradeVisibility = Visibility.Collapsed;
+        private Visibility _upgradeVisibility = Visibility.Visible;
 
         
 
@@ -101,13 +101,13 @@ namespace QuadaVel.ProPlusUpdater.ViewModel
             ViewModelLocator.Main.NextStepEnabled = false;
             ErrorTips = "";
 
-            if (!DeviceManage.CheckVHRegistryCode(ViewModelLocator.Main.RegistryCode))
+            if (!DeviceManage.CheckVHRegistryCode(ViewModelLocator.RegistryPage.RegistryCode))
             {
                 ErrorTips = LanguageManage.GetDefines("Content_CheckRegistryCode_Failed");
                 ViewModelLocator.Main.BackStepEnabled = true;
                 return;
             }
-            if (!DeviceManage.SetVHRegistryCode(ViewModelLocator.Main.RegistryCode))
+            if (!DeviceManage.SetVHRegistryCode(ViewModelLocator.RegistryPage.RegistryCode))
             {
                 ErrorTips = LanguageManage.GetDefines("Content_SetRegistryCode_Failed");
                 ViewModelLocator.Main.BackStepEnabled = true;
