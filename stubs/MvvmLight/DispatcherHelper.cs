@@ -7,22 +7,22 @@ namespace GalaSoft.MvvmLight.Threading
 {
     public static class DispatcherHelper
     {
-        public static Dispatcher UIDispatcher { get; private set; }
+        private static Dispatcher _uiDispatcher;
 
         public static void Initialize()
         {
-            UIDispatcher = Dispatcher.CurrentDispatcher;
+            _uiDispatcher = Dispatcher.CurrentDispatcher;
         }
 
         public static void CheckBeginInvokeOnUI(Action action)
         {
-            if (UIDispatcher.CheckAccess())
+            if (_uiDispatcher.CheckAccess())
             {
                 action();
             }
             else
             {
-                UIDispatcher.BeginInvoke(action);
+                _uiDispatcher.BeginInvoke(action);
             }
         }
     }
