@@ -36,6 +36,7 @@ namespace QuadaVel.ProPlusUpdater.Tests
 		{
 			Assert.DoesNotContain("", DeviceManageTests.ReadDevice(Device));
 			Assert.All(DeviceManageTests.ReadDevice(ClosedPort), value => Assert.Equal("", value));
+			Assert.True(DeviceManage.CompareVersion());
 		}
 
 		[Fact]

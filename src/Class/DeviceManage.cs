@@ -252,7 +252,7 @@ namespace QuadaVel.ProPlusUpdater.Class
 			int num = (array.Length > array2.Length) ? array.Length : array2.Length;
 			for (int i = 0; i < num; i++)
 			{
-				list.Add((i < array.Length) ? int.Parse(array[i]) : 0);
+				list.Add((i < array.Length && array[i] != "") ? int.Parse(array[i]) : 0);
 				list2.Add((i < array2.Length) ? int.Parse(array2[i]) : 0);
 			}
 			for (int j = 0; j < list.Count; j++)
