@@ -177,8 +177,7 @@ namespace QuadaVel.ProPlusUpdater.Class
 		{
 			InteractionAPIs.ApiResult apiResult = new InteractionAPIs.ApiResult();
 			InteractionAPIs.GetQuadaVelVersionSync(apiResult);
-			bool flag = apiResult.Success && apiResult.Object != null;
-			if (flag)
+			if (apiResult.Success && apiResult.Object != null)
 			{
 				DeviceManage._version = ((apiResult.Object["version"] != null) ? apiResult.Object["version"].ToString() : null);
 				DeviceManage._version = ((DeviceManage._version == null) ? "" : DeviceManage._version);
@@ -205,8 +204,7 @@ namespace QuadaVel.ProPlusUpdater.Class
 		{
 			InteractionAPIs.ApiResult apiResult = new InteractionAPIs.ApiResult();
 			InteractionAPIs.GetWifiInfoSync(apiResult);
-			bool flag = apiResult.Success && apiResult.Object != null;
-			if (flag)
+			if (apiResult.Success && apiResult.Object != null)
 			{
 				DeviceManage._ssid = apiResult.Object["ssid"].ToString();
 			}
@@ -220,8 +218,7 @@ namespace QuadaVel.ProPlusUpdater.Class
 		{
 			InteractionAPIs.ApiResult apiResult = new InteractionAPIs.ApiResult();
 			InteractionAPIs.GetMacAddressSync(apiResult);
-			bool flag = apiResult.Success && apiResult.Object != null;
-			if (flag)
+			if (apiResult.Success && apiResult.Object != null)
 			{
 				DeviceManage._macAddress = apiResult.Object["mac"].ToString();
 			}
@@ -257,11 +254,9 @@ namespace QuadaVel.ProPlusUpdater.Class
 			}
 			for (int j = 0; j < list.Count; j++)
 			{
-				bool flag = list[j] != list2[j];
-				if (flag)
+				if (list[j] != list2[j])
 				{
-					bool flag2 = list[j] < list2[j];
-					if (flag2)
+					if (list[j] < list2[j])
 					{
 						result = true;
 						break;
@@ -354,16 +349,14 @@ namespace QuadaVel.ProPlusUpdater.Class
 		{
 			InteractionAPIs.ApiResult apiResult = new InteractionAPIs.ApiResult();
 			InteractionAPIs.PostCheckVHRegCode(regCode, apiResult);
-			bool flag = apiResult.Success && apiResult.Content != null;
 			bool result;
-			if (flag)
+			if (apiResult.Success && apiResult.Content != null)
 			{
 				Console.WriteLine("注册码检查{0}", new object[]
 				{
 					apiResult.Content.ToUpper()
 				});
-				bool flag2 = apiResult.Content.ToUpper().Contains("OK");
-				if (flag2)
+				if (apiResult.Content.ToUpper().Contains("OK"))
 				{
 					result = true;
 				}
@@ -384,8 +377,7 @@ namespace QuadaVel.ProPlusUpdater.Class
 		{
 			InteractionAPIs.ApiResult apiResult = new InteractionAPIs.ApiResult();
 			InteractionAPIs.PostSetVHRegCode(regCode, apiResult);
-			bool success = apiResult.Success;
-			if (success)
+			if (apiResult.Success)
 			{
 				Console.WriteLine("注册成功");
 			}

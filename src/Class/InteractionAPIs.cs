@@ -93,14 +93,12 @@ namespace QuadaVel.ProPlusUpdater.Class
 			restRequest.Credentials = new NetworkCredential("QuadaVel", InteractionAPIs.Password);
 			restRequest.Timeout = timeout;
 			IRestResponse response = restClient.Get(restRequest);
-			bool flag = result != null;
-			if (flag)
+			if (result != null)
 			{
 				result.Success = false;
 				result.Content = "";
 				result.Msg = "";
-				bool flag2 = response.StatusCode == HttpStatusCode.OK;
-				if (flag2)
+				if (response.StatusCode == HttpStatusCode.OK)
 				{
 					result.Content = response.Content;
 					result.Success = true;
@@ -120,14 +118,12 @@ namespace QuadaVel.ProPlusUpdater.Class
 			restRequest.Timeout = 30000;
 			restRequest.AddParameter("application/json", body, ParameterType.RequestBody);
 			IRestResponse response = restClient.Post(restRequest);
-			bool flag = result != null;
-			if (flag)
+			if (result != null)
 			{
 				result.Success = false;
 				result.Content = "";
 				result.Msg = "";
-				bool flag2 = response.StatusCode == HttpStatusCode.OK;
-				if (flag2)
+				if (response.StatusCode == HttpStatusCode.OK)
 				{
 					result.Content = response.Content;
 					result.Success = true;
@@ -147,14 +143,12 @@ namespace QuadaVel.ProPlusUpdater.Class
 			restRequest.Timeout = 30000;
 			restRequest.AddParameter("application/json", body, ParameterType.RequestBody);
 			IRestResponse response = restClient.Put(restRequest);
-			bool flag = result != null;
-			if (flag)
+			if (result != null)
 			{
 				result.Success = false;
 				result.Content = "";
 				result.Msg = "";
-				bool flag2 = response.StatusCode == HttpStatusCode.OK;
-				if (flag2)
+				if (response.StatusCode == HttpStatusCode.OK)
 				{
 					result.Success = true;
 				}
@@ -172,12 +166,10 @@ namespace QuadaVel.ProPlusUpdater.Class
 			restRequest.Credentials = new NetworkCredential("QuadaVel", InteractionAPIs.Password);
 			restClient.ExecuteAsync(restRequest, delegate(IRestResponse response)
 			{
-				bool flag = handler != null;
-				if (flag)
+				if (handler != null)
 				{
 					InteractionAPIs.ApiEventArgs apiEventArgs = new InteractionAPIs.ApiEventArgs(api);
-					bool flag2 = response.StatusCode == HttpStatusCode.OK;
-					if (flag2)
+					if (response.StatusCode == HttpStatusCode.OK)
 					{
 						apiEventArgs.Content = response.Content;
 						apiEventArgs.Success = true;
@@ -195,20 +187,17 @@ namespace QuadaVel.ProPlusUpdater.Class
 		{
 			RestClient restClient = new RestClient((InteractionAPIs.BaseUriString != null) ? InteractionAPIs.BaseUriString : InteractionAPIs.DefaultUriString);
 			RestRequest restRequest = new RestRequest(api, Method.POST);
-			bool flag = body != null;
-			if (flag)
+			if (body != null)
 			{
 				restRequest.AddParameter("application/json", body, ParameterType.RequestBody);
 			}
 			restRequest.Credentials = new NetworkCredential("QuadaVel", InteractionAPIs.Password);
 			restClient.ExecuteAsync(restRequest, delegate(IRestResponse response)
 			{
-				bool flag3 = handler != null;
-				if (flag3)
+				if (handler != null)
 				{
 					InteractionAPIs.ApiEventArgs apiEventArgs = new InteractionAPIs.ApiEventArgs(api);
-					bool flag4 = response.StatusCode == HttpStatusCode.OK;
-					if (flag4)
+					if (response.StatusCode == HttpStatusCode.OK)
 					{
 						apiEventArgs.Success = true;
 					}
@@ -225,8 +214,7 @@ namespace QuadaVel.ProPlusUpdater.Class
 		{
 			try
 			{
-				bool flag = res.StatusCode == HttpStatusCode.InternalServerError;
-				if (flag)
+				if (res.StatusCode == HttpStatusCode.InternalServerError)
 				{
 					try
 					{
@@ -240,15 +228,13 @@ namespace QuadaVel.ProPlusUpdater.Class
 				}
 				else
 				{
-					bool flag2 = res.StatusDescription != null;
-					if (flag2)
+					if (res.StatusDescription != null)
 					{
 						args.Msg = res.StatusDescription;
 					}
 					else
 					{
-						bool flag3 = res.ErrorMessage != null;
-						if (flag3)
+						if (res.ErrorMessage != null)
 						{
 							args.Msg = res.ErrorMessage;
 						}

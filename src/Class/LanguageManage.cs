@@ -24,13 +24,11 @@ namespace QuadaVel.ProPlusUpdater.Class
 			{
 				text = CultureInfo.CurrentUICulture.Name.ToLower();
 				Trace.WriteLine(text);
-				bool flag = string.IsNullOrEmpty(text);
-				if (flag)
+				if (string.IsNullOrEmpty(text))
 				{
 					text = "en-us";
 				}
-				bool flag2 = text.Contains("zh") || text.Contains("cn");
-				if (flag2)
+				if (text.Contains("zh") || text.Contains("cn"))
 				{
 					text = "zh-cn";
 				}
@@ -61,14 +59,12 @@ namespace QuadaVel.ProPlusUpdater.Class
 			}
 			string requestedCulture = string.Format("/Resources/Languages/{0}.xaml", text);
 			ResourceDictionary resourceDictionary = mergedDictionaries.FirstOrDefault((ResourceDictionary d) => d.Source.OriginalString.Equals(requestedCulture));
-			bool flag = resourceDictionary == null;
-			if (flag)
+			if (resourceDictionary == null)
 			{
 				requestedCulture = "Resources/Languages/en-us.xaml";
 				resourceDictionary = mergedDictionaries.FirstOrDefault((ResourceDictionary d) => d.Source.OriginalString.Equals(requestedCulture));
 			}
-			bool flag2 = resourceDictionary != null;
-			if (flag2)
+			if (resourceDictionary != null)
 			{
 				Application.Current.Resources.MergedDictionaries.Remove(resourceDictionary);
 				Application.Current.Resources.MergedDictionaries.Add(resourceDictionary);

@@ -14,8 +14,7 @@ namespace QuadaVel.ProPlusUpdater.Class
 			get
 			{
 				string text = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "QuadaVel", "QuadaVelProPlusUploader");
-				bool flag = !Directory.Exists(text);
-				if (flag)
+				if (!Directory.Exists(text))
 				{
 					Directory.CreateDirectory(text);
 				}
@@ -28,8 +27,7 @@ namespace QuadaVel.ProPlusUpdater.Class
 			try
 			{
 				string text = Path.Combine(LogManage.LogFolderPath, "quadavel.log");
-				bool flag = File.Exists(text) && new FileInfo(text).Length > 200000L;
-				if (flag)
+				if (File.Exists(text) && new FileInfo(text).Length > 200000L)
 				{
 					File.Delete(text);
 					string[] files = Directory.GetFiles(LogManage.LogFolderPath);
