@@ -236,27 +236,27 @@ namespace QuadaVel.ProPlusUpdater.Class
 		private static bool CompareVersion(string oldver, string newver)
 		{
 			bool result = false;
-			string[] array = oldver.Split(new string[]
+			string[] oldParts = oldver.Split(new string[]
 			{
 				"."
 			}, StringSplitOptions.None);
-			string[] array2 = newver.Split(new string[]
+			string[] newParts = newver.Split(new string[]
 			{
 				"."
 			}, StringSplitOptions.None);
-			List<int> list = new List<int>();
-			List<int> list2 = new List<int>();
-			int num = (array.Length > array2.Length) ? array.Length : array2.Length;
-			for (int i = 0; i < num; i++)
+			List<int> oldNumbers = new List<int>();
+			List<int> newNumbers = new List<int>();
+			int count = (oldParts.Length > newParts.Length) ? oldParts.Length : newParts.Length;
+			for (int i = 0; i < count; i++)
 			{
-				list.Add((i < array.Length && array[i] != "") ? int.Parse(array[i]) : 0);
-				list2.Add((i < array2.Length) ? int.Parse(array2[i]) : 0);
+				oldNumbers.Add((i < oldParts.Length && oldParts[i] != "") ? int.Parse(oldParts[i]) : 0);
+				newNumbers.Add((i < newParts.Length) ? int.Parse(newParts[i]) : 0);
 			}
-			for (int j = 0; j < list.Count; j++)
+			for (int j = 0; j < oldNumbers.Count; j++)
 			{
-				if (list[j] != list2[j])
+				if (oldNumbers[j] != newNumbers[j])
 				{
-					if (list[j] < list2[j])
+					if (oldNumbers[j] < newNumbers[j])
 					{
 						result = true;
 						break;
