@@ -296,11 +296,11 @@ namespace QuadaVel.ProPlusUpdater.Class
 			DeviceManage.UpgradeFirmware("upgradepro", DeviceManage._fwFile, DeviceManage._fwHash);
 		}
 
-		private static void UpgradeFirmware(string UpgardeCmd, string UpgradeFile, string hash)
+		private static void UpgradeFirmware(string upgradeCmd, string upgradeFile, string hash)
 		{
-			string fileName = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, UpgradeFile);
-			string text = (InteractionAPIs.BaseUriString != null) ? InteractionAPIs.BaseUriString : InteractionAPIs.DefaultUriString;
-			Console.WriteLine("UpgradeFirmware xxx {0}", new object[]{text});
+			string fileName = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, upgradeFile);
+			string uri = (InteractionAPIs.BaseUriString != null) ? InteractionAPIs.BaseUriString : InteractionAPIs.DefaultUriString;
+			Console.WriteLine("UpgradeFirmware xxx {0}", new object[]{uri});
 			DeviceManage._upgradeClient.Credentials = new NetworkCredential("QuadaVel", InteractionAPIs.Password);
 			System.IO.FileStream fileStream = new System.IO.FileStream(fileName, System.IO.FileMode.Open, System.IO.FileAccess.Read);
 			byte[] array = new byte[fileStream.Length];
@@ -319,7 +319,7 @@ namespace QuadaVel.ProPlusUpdater.Class
 			DeviceManage._upgradeClient.Headers.Add("Content-Type", "multipart/form-data; boundary=----WebKitFormBoundary7MA4YWxkTrZu0gW");
 			byte[] array2 = new byte[list.Count];
 			list.CopyTo(array2);
-			DeviceManage._upgradeClient.UploadDataAsync(new Uri(text + "/" + UpgardeCmd), "POST", array2);
+			DeviceManage._upgradeClient.UploadDataAsync(new Uri(uri + "/" + upgradeCmd), "POST", array2);
 		}
 
 		public static WebClient VHUpgradeClient
@@ -393,11 +393,11 @@ namespace QuadaVel.ProPlusUpdater.Class
 			DeviceManage.UpgradeVHServer("vh/install", DeviceManage._vhFile);
 		}
 
-		private static void UpgradeVHServer(string UpgardeCmd, string UpgradeFile)
+		private static void UpgradeVHServer(string upgradeCmd, string upgradeFile)
 		{
-			string fileName = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, UpgradeFile);
-			string text = (InteractionAPIs.BaseUriString != null) ? InteractionAPIs.BaseUriString : InteractionAPIs.DefaultUriString;
-			Console.WriteLine("UpgradeFirmware xxx {0}", new object[]{text});
+			string fileName = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, upgradeFile);
+			string uri = (InteractionAPIs.BaseUriString != null) ? InteractionAPIs.BaseUriString : InteractionAPIs.DefaultUriString;
+			Console.WriteLine("UpgradeFirmware xxx {0}", new object[]{uri});
 			DeviceManage._vhUpgradeClient.Credentials = new NetworkCredential("QuadaVel", InteractionAPIs.Password);
 			System.IO.FileStream fileStream = new System.IO.FileStream(fileName, System.IO.FileMode.Open, System.IO.FileAccess.Read);
 			byte[] array = new byte[fileStream.Length];
@@ -413,7 +413,7 @@ namespace QuadaVel.ProPlusUpdater.Class
 			DeviceManage._vhUpgradeClient.Headers.Add("Content-Type", "multipart/form-data; boundary=----WebKitFormBoundary7MA4YWxkTrZu0gW");
 			byte[] array2 = new byte[list.Count];
 			list.CopyTo(array2);
-			DeviceManage._vhUpgradeClient.UploadDataAsync(new Uri(text + "/" + UpgardeCmd), "POST", array2);
+			DeviceManage._vhUpgradeClient.UploadDataAsync(new Uri(uri + "/" + upgradeCmd), "POST", array2);
 		}
 
 		private static string _fwFile = "Resources/pro.bin";
