@@ -300,7 +300,7 @@ namespace QuadaVel.ProPlusUpdater.Class
 		{
 			string fileName = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, upgradeFile);
 			string uri = (InteractionAPIs.BaseUriString != null) ? InteractionAPIs.BaseUriString : InteractionAPIs.DefaultUriString;
-			Console.WriteLine("UpgradeFirmware xxx {0}", new object[]{uri});
+			Console.WriteLine("UpgradeFirmware xxx {0}", uri);
 			DeviceManage._upgradeClient.Credentials = new NetworkCredential("QuadaVel", InteractionAPIs.Password);
 			System.IO.FileStream fileStream = new System.IO.FileStream(fileName, System.IO.FileMode.Open, System.IO.FileAccess.Read);
 			byte[] array = new byte[fileStream.Length];
@@ -352,10 +352,7 @@ namespace QuadaVel.ProPlusUpdater.Class
 			bool result;
 			if (apiResult.Success && apiResult.Content != null)
 			{
-				Console.WriteLine("注册码检查{0}", new object[]
-				{
-					apiResult.Content.ToUpper()
-				});
+				Console.WriteLine("注册码检查{0}", apiResult.Content.ToUpper());
 				if (apiResult.Content.ToUpper().Contains("OK"))
 				{
 					result = true;
@@ -397,7 +394,7 @@ namespace QuadaVel.ProPlusUpdater.Class
 		{
 			string fileName = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, upgradeFile);
 			string uri = (InteractionAPIs.BaseUriString != null) ? InteractionAPIs.BaseUriString : InteractionAPIs.DefaultUriString;
-			Console.WriteLine("UpgradeFirmware xxx {0}", new object[]{uri});
+			Console.WriteLine("UpgradeFirmware xxx {0}", uri);
 			DeviceManage._vhUpgradeClient.Credentials = new NetworkCredential("QuadaVel", InteractionAPIs.Password);
 			System.IO.FileStream fileStream = new System.IO.FileStream(fileName, System.IO.FileMode.Open, System.IO.FileAccess.Read);
 			byte[] array = new byte[fileStream.Length];

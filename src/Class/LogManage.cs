@@ -47,19 +47,12 @@ namespace QuadaVel.ProPlusUpdater.Class
 				Trace.AutoFlush = true;
 				Trace.Indent();
 				Trace.TraceInformation("***********************************");
-				Trace.TraceInformation("******* {0} *******", new object[]
-				{
-					DateTime.Now
-				});
+				Trace.TraceInformation("******* {0} *******", DateTime.Now);
 				Trace.TraceInformation("***********************************");
 			}
 			catch (Exception ex)
 			{
-				Trace.TraceError("{0} {1}", new object[]
-				{
-					DateTime.Now,
-					JsonConvert.SerializeObject(ex)
-				});
+				Trace.TraceError("{0} {1}", DateTime.Now, JsonConvert.SerializeObject(ex));
 			}
 		}
 	}
