@@ -47,17 +47,12 @@ namespace QuadaVel.ProPlusUpdater.Class
 
 		public static void InitLanguage(string lang)
 		{
-			string text = lang;
 			List<ResourceDictionary> mergedDictionaries = new List<ResourceDictionary>();
-			using (IEnumerator<ResourceDictionary> enumerator = Application.Current.Resources.MergedDictionaries.GetEnumerator())
+			foreach (ResourceDictionary item in Application.Current.Resources.MergedDictionaries)
 			{
-				while (enumerator.MoveNext())
-				{
-					ResourceDictionary item = enumerator.Current;
-					mergedDictionaries.Add(item);
-				}
+				mergedDictionaries.Add(item);
 			}
-			string requestedCulture = string.Format("/Resources/Languages/{0}.xaml", text);
+			string requestedCulture = string.Format("/Resources/Languages/{0}.xaml", lang);
 			ResourceDictionary resourceDictionary = mergedDictionaries.FirstOrDefault((ResourceDictionary d) => d.Source.OriginalString.Equals(requestedCulture));
 			if (resourceDictionary == null)
 			{
