@@ -30,13 +30,11 @@ namespace QuadaVel.ProPlusUpdater.Class
 				if (File.Exists(text) && new FileInfo(text).Length > 200000L)
 				{
 					File.Delete(text);
-					string[] files = Directory.GetFiles(LogManage.LogFolderPath);
-					for (int i = 0; i < files.Length; i++)
+					foreach (string file in Directory.GetFiles(LogManage.LogFolderPath))
 					{
-						string text2 = files[i];
 						try
 						{
-							File.Delete(text2);
+							File.Delete(file);
 						}
 						catch
 						{
