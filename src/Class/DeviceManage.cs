@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Net;
-using System.Threading;
 using System.Linq;
 using System.Text;
 using Quobject.SocketIoClientDotNet.Client;
@@ -112,22 +111,14 @@ namespace QuadaVel.ProPlusUpdater.Class
 		{
 			get
 			{
-				object @object;
-				Monitor.Enter(@object = DeviceManage._object);
-				Socket result;
-				try
+				lock (DeviceManage._socketClientLock)
 				{
 					if (object.Equals(null, DeviceManage._socketClient))
 					{
 						DeviceManage.CreateSocketIO();
 					}
-					result = DeviceManage._socketClient;
+					return DeviceManage._socketClient;
 				}
-				finally
-				{
-					Monitor.Exit(@object);
-				}
-				return result;
 			}
 		}
 
@@ -272,22 +263,14 @@ namespace QuadaVel.ProPlusUpdater.Class
 		{
 			get
 			{
-				object @object;
-				Monitor.Enter(@object = DeviceManage._object2);
-				WebClient result;
-				try
+				lock (DeviceManage._upgradeClientLock)
 				{
 					if (object.Equals(null, DeviceManage._upgradeClient))
 					{
 						DeviceManage._upgradeClient = new WebClient();
 					}
-					result = DeviceManage._upgradeClient;
+					return DeviceManage._upgradeClient;
 				}
-				finally
-				{
-					Monitor.Exit(@object);
-				}
-				return result;
 			}
 		}
 
@@ -326,22 +309,14 @@ namespace QuadaVel.ProPlusUpdater.Class
 		{
 			get
 			{
-				object @object;
-				Monitor.Enter(@object = DeviceManage._object3);
-				WebClient result;
-				try
+				lock (DeviceManage._vhUpgradeClientLock)
 				{
 					if (object.Equals(null, DeviceManage._vhUpgradeClient))
 					{
 						DeviceManage._vhUpgradeClient = new WebClient();
 					}
-					result = DeviceManage._vhUpgradeClient;
+					return DeviceManage._vhUpgradeClient;
 				}
-				finally
-				{
-					Monitor.Exit(@object);
-				}
-				return result;
 			}
 		}
 
@@ -437,14 +412,14 @@ namespace QuadaVel.ProPlusUpdater.Class
 
 		private static Socket _socketClient = null;
 
-		private static object _object = new object();
+		private static object _socketClientLock = new object();
 
 		private static WebClient _upgradeClient = null;
 
-		private static object _object2 = new object();
+		private static object _upgradeClientLock = new object();
 
 		private static WebClient _vhUpgradeClient = null;
 
-		private static object _object3 = new object();
+		private static object _vhUpgradeClientLock = new object();
 	}
 }
