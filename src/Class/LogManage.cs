@@ -13,12 +13,12 @@ namespace QuadaVel.ProPlusUpdater.Class
 		{
 			get
 			{
-				string text = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "QuadaVel", "QuadaVelProPlusUploader");
-				if (!Directory.Exists(text))
+				string folderPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "QuadaVel", "QuadaVelProPlusUploader");
+				if (!Directory.Exists(folderPath))
 				{
-					Directory.CreateDirectory(text);
+					Directory.CreateDirectory(folderPath);
 				}
-				return text;
+				return folderPath;
 			}
 		}
 
@@ -26,10 +26,10 @@ namespace QuadaVel.ProPlusUpdater.Class
 		{
 			try
 			{
-				string text = Path.Combine(LogManage.LogFolderPath, "quadavel.log");
-				if (File.Exists(text) && new FileInfo(text).Length > 200000L)
+				string logFile = Path.Combine(LogManage.LogFolderPath, "quadavel.log");
+				if (File.Exists(logFile) && new FileInfo(logFile).Length > 200000L)
 				{
-					File.Delete(text);
+					File.Delete(logFile);
 					foreach (string file in Directory.GetFiles(LogManage.LogFolderPath))
 					{
 						try
@@ -41,7 +41,7 @@ namespace QuadaVel.ProPlusUpdater.Class
 						}
 					}
 				}
-				Trace.Listeners.Add(new TextWriterTraceListener(text));
+				Trace.Listeners.Add(new TextWriterTraceListener(logFile));
 				Trace.AutoFlush = true;
 				Trace.Indent();
 				Trace.TraceInformation("***********************************");
