@@ -19,29 +19,29 @@ namespace QuadaVel.ProPlusUpdater.Class
 
 		public static void InitLanguage()
 		{
-			string text = "en-us";
+			string lang = "en-us";
 			try
 			{
-				text = CultureInfo.CurrentUICulture.Name.ToLower();
-				Trace.WriteLine(text);
-				if (string.IsNullOrEmpty(text))
+				lang = CultureInfo.CurrentUICulture.Name.ToLower();
+				Trace.WriteLine(lang);
+				if (string.IsNullOrEmpty(lang))
 				{
-					text = "en-us";
+					lang = "en-us";
 				}
-				if (text.Contains("zh") || text.Contains("cn"))
+				if (lang.Contains("zh") || lang.Contains("cn"))
 				{
-					text = "zh-cn";
+					lang = "zh-cn";
 				}
 				else
 				{
-					text = "en-us";
+					lang = "en-us";
 				}
 			}
 			catch (Exception)
 			{
-				text = "en-us";
+				lang = "en-us";
 			}
-			LanguageManage.culture = text;
+			LanguageManage.culture = lang;
 			LanguageManage.InitLanguage(LanguageManage.Culture);
 		}
 
